@@ -41,6 +41,7 @@ namespace PduStandIn
     {
         #region state
 
+        public const string Version = "1.02.07";                                   //7 characters, as NetMsgTest reads it
         public string Default_User = "admin", Default_Password = "admin", Default_Name = "PDU";
         public string Mac = "00.1A.2B.3C.4D.5E";
         public double[] Loads = { 0.5 };                                            //amps each socket draws while on
@@ -351,7 +352,7 @@ namespace PduStandIn
 
                 case 7:                                                             //net settings
                     return "name='" + Name + "'mac='" + Mac + "'ip='" + Ip + "'sub='" + Sub + "'gate='" + Gate + "'port_local='" + Port_Local +
-                           "'port_web='" + Port_Web + "'dhcp='" + Dhcp + "'dns='" + Dns + "'type='PDU-8'version='1.02.07'hwver='1.0'hwid='" +
+                           "'port_web='" + Port_Web + "'dhcp='" + Dhcp + "'dns='" + Dns + "'type='PDU-8'version='" + Version + "'hwver='1.0'hwid='" +
                            Mac.Replace(".", "") + "'date='2026-01-01'";
 
                 case 13:
