@@ -55,6 +55,7 @@ namespace PduStandIn
         private readonly General_User[] users = new General_User[8];
         private readonly Socket_Setting[] sockets = new Socket_Setting[8];
         private readonly Programme[] programmes = new Programme[10];
+        private static readonly string[] Pvc_Keys = { "upper", "lower", "warin", "port", "mode", "sec" };
         private int[] pvc;                                                          //P V C: upper lower warin port mode sec (V, C x100)
         private int temp_mode, temp_setup = 300, temp_huicha = 20, temp_state;     //temperature control (x10)
         public string Name, Ip, Sub, Gate, Dns;                                     //net settings
@@ -248,14 +249,13 @@ namespace PduStandIn
                     return reply.ToString();
 
                 case 4:                                                             //PVC thresholds
-                    string[] keys = { "upper", "lower", "warin", "port", "mode", "sec" };
-                    for (i = 0; i < 18; i++) { reply.Append("PVC"[i / 6] + keys[i % 6] + "='" + pvc[i] + "'"); }
+                    for (i = 0; i < 18; i++) { reply.Append("PVC"[i / 6] + Pvc_Keys[i % 6] + "='" + pvc[i] + "'"); }
                     return reply.ToString();
 
                 case 11:
                     for (i = 0; i < 18; i++)
                     {
-                        pvc[i] = (int)Math.Round(double.Parse(p["PVC"[i / 6] + new[] { "upper", "lower", "warin", "port", "mode", "sec" }[i % 6]], CultureInfo.InvariantCulture));
+                        pvc[i] = (int)Math.Round(double.Parse(p["PVC"[i / 6] + Pvc_Keys[i % 6]], CultureInfo.InvariantCulture));
                     }
                     Log(session, "set PVC");
                     return "OK";
