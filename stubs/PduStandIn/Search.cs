@@ -89,14 +89,19 @@ namespace PduStandIn
             if (check != data[149]) { return reply; }
 
             device.Name = Program.Wire.GetString(data, 34, Math.Min((int)data[33], 15)).Split('\0')[0];   //a C string
-            device.Ip = new IPAddress(data.Skip(56).Take(4).ToArray()).ToString();
-            device.Sub = new IPAddress(data.Skip(60).Take(4).ToArray()).ToString();
-            device.Gate = new IPAddress(data.Skip(64).Take(4).ToArray()).ToString();
+            device.Ip = Get_Ip(data, 56);
+            device.Sub = Get_Ip(data, 60);
+            device.Gate = Get_Ip(data, 64);
             device.Port_Local = data[72] + data[73] * 256;
             device.Port_Web = data[77] + data[78] * 256;
             device.Dhcp = data[79];
-            device.Dns = new IPAddress(data.Skip(80).Take(4).ToArray()).ToString();
+            device.Dns = Get_Ip(data, 80);
             return reply;
+        }
+
+        private static string Get_Ip(byte[] data, int index)
+        {
+            return new IPAddress(data.Skip(index).Take(4).ToArray()).ToString();
         }
 
         private static void Put_Ip(byte[] data, int index, string ip)
