@@ -127,6 +127,11 @@ namespace Tests
             Assert.True(pdu.Get_Temperature_Config(ref read));
             temp.temperature = 21.5f;                                               //the sensor's
             Assert.Equal(temp, read);
+
+            temp.temperature_setup_value = -5.5f;                                   //below zero, down to -40
+            Assert.Equal(1, pdu.Set_Temperature_Info(temp));
+            Assert.True(pdu.Get_Temperature_Config(ref read));
+            Assert.Equal(temp, read);
         }
 
         [Fact]

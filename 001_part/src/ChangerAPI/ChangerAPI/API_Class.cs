@@ -197,6 +197,8 @@ namespace API
 
             if (IP.Length == 0) { return false; }                                   //if is empty address return false            
 
+            if (stSend != null) { stSend.Close(); }                                 //close the previous socket
+
             stSend = new Socket(AddressFamily.InterNetwork,                         //create the socket
                          SocketType.Stream,
                          ProtocolType.Tcp);
@@ -214,6 +216,7 @@ namespace API
             catch (SocketException ex)
             {
                 ex.ToString();
+                stSend.Close();                                                     //release the failed socket
                 return false;
             }
 
@@ -679,7 +682,7 @@ namespace API
                 {
                     for (int i = 0; i < 8; i++)
                     {
-                        Info[i].name = Encoding.GetEncoding("GB2312").GetString(Encoding.Default.GetBytes(Get_Info(Flag[0][i]))).Trim('\0');
+                        Info[i].name = Get_Info(Flag[0][i]).Trim('\0');                     //Get_Info decodes GB2312
                         Info[i].start_delay = (ushort)int.Parse(Get_Info(Flag[1][i]));
                         Info[i].shut_delay = (ushort)int.Parse(Get_Info(Flag[2][i]));
                         Info[i].restart_delay = (ushort)int.Parse(Get_Info(Flag[3][i]));
@@ -743,14 +746,14 @@ namespace API
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        Info[i].name = Encoding.GetEncoding("GB2312").GetString(Encoding.Default.GetBytes(Get_Info(Flag[0][i]))).Trim('\0');
+                        Info[i].name = Get_Info(Flag[0][i]).Trim('\0');                     //Get_Info decodes GB2312
                         Info[i].frequency = (byte)int.Parse(Get_Info(Flag[1][i]));
                         Info[i].action = (byte)int.Parse(Get_Info(Flag[2][i]));
                         Info[i].delay = (short)int.Parse(Get_Info(Flag[3][i]));
                         Info[i].socket = (byte)int.Parse(Get_Info(Flag[4][i]));
                         Info[i].state = (byte)int.Parse(Get_Info(Flag[5][i]));
                         Info[i].proID = (byte)int.Parse(Get_Info(Flag[6][i]));
-                        Info[i].calendar = Encoding.GetEncoding("GB2312").GetString(Encoding.Default.GetBytes(Get_Info(Flag[7][i]))).Trim('\0');
+                        Info[i].calendar = Get_Info(Flag[7][i]).Trim('\0');                 //Get_Info decodes GB2312
                         Info[i].week = (byte)int.Parse(Get_Info(Flag[8][i]));
                     }
 
@@ -1214,7 +1217,7 @@ namespace API
 
                 MessageInfo = "S  " +
                                   "mode='" + TEMP.mode + "'" +
-                                  "temperature_setup_value='" + (ushort)(TEMP.temperature_setup_value * 10.0) + "'" +
+                                  "temperature_setup_value='" + (int)(TEMP.temperature_setup_value * 10.0) + "'" +
                                   "huicha='" + (int)(TEMP.huicha * 10) + "'" +
                                   "state='" + TEMP.state + "'" +                                  
                                   "  E";   //String the message
