@@ -12,7 +12,7 @@ namespace API
     {
         #region private fields
 
-        private bool Logain_Verify_Flag = false;                                    //the flag of if difine username and password corrrect
+        private bool Login_Verify_Flag = false;                                    //the flag of if difine username and password corrrect
 
         private Socket stSend;                                                      //control socket
 
@@ -235,7 +235,7 @@ namespace API
             if (stSend!=null)
                 stSend.Close();
 
-            Logain_Verify_Flag = false;
+            Login_Verify_Flag = false;
         }
 
         #endregion
@@ -254,7 +254,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 return (5);
             }
@@ -303,14 +303,14 @@ namespace API
                 if (Encoding.UTF8.GetString(recvBytes).IndexOf("Super Login Successful", 0) != -1)
                 {
                     port = 255;
-                    Logain_Verify_Flag = true;
+                    Login_Verify_Flag = true;
                     return 1;
                 }
 
                 //Login success                        as general user
                 if (Encoding.UTF8.GetString(recvBytes).IndexOf("General Login Successful", 0) != -1)
                 {
-                    Logain_Verify_Flag = true;
+                    Login_Verify_Flag = true;
                     port = (byte)int.Parse(Get_Info("port="));
 
                     return 2;
@@ -319,14 +319,14 @@ namespace API
                 //Login fail                           Username or password input error
                 if (Encoding.UTF8.GetString(recvBytes).IndexOf("Login Fail", 0) != -1)
                 {
-                    Logain_Verify_Flag = false;
+                    Login_Verify_Flag = false;
                     return 3;
                 }
 
                 //Login fail                           User is online
                 if (Encoding.UTF8.GetString(recvBytes).IndexOf("User Online", 0) != -1)
                 {
-                    Logain_Verify_Flag = false;
+                    Login_Verify_Flag = false;
                     return 4;
                 }
             }
@@ -343,7 +343,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 MessageInfo = "S   E";                                      //String the message
                 sendBytes = Encoding.Default.GetBytes(MessageInfo);         //Convert the message to bytes array
@@ -368,7 +368,7 @@ namespace API
                     //logout success
                     if (Encoding.UTF8.GetString(recvBytes).IndexOf("OK", 0) != -1)
                     {
-                        Logain_Verify_Flag = false;
+                        Login_Verify_Flag = false;
                         return true;
                     }
                 }
@@ -392,7 +392,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (State.Length < 8) { return false; }
 
@@ -441,7 +441,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (PVC.Length < 3) { return false; }
 
@@ -487,7 +487,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (Info.Length < 3) { return false; }
 
@@ -550,7 +550,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (TEMP.Length < 4) { return false; }
 
@@ -600,7 +600,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 //String the message
                 MessageInfo = "S   E";
@@ -654,7 +654,7 @@ namespace API
                     new string[8]{"icoid1=","icoid2=","icoid3=","icoid4=","icoid5=","icoid6=","icoid7=","icoid8="}
 	            };
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (Info.Length < 8) { return false; }
 
@@ -718,7 +718,7 @@ namespace API
 		            new string[10]{"week1=","week2=","week3=","week4=","week5=","week6=","week7=","week8=","week9=","week10="}
 	            };
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (Info.Length < 10) { return false; }
 
@@ -774,7 +774,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 //String the message
                 MessageInfo = "S   E";
@@ -829,7 +829,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (History.Length < 12) { return false; }
 
@@ -886,7 +886,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 //String the message
                 MessageInfo = "S   E";
@@ -928,7 +928,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 //String the message
                 MessageInfo = "S   E";
@@ -971,7 +971,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (Control_Record.Length < 12) { return false; }
 
@@ -1018,7 +1018,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (current.Length < 8) { return false; }
 
@@ -1076,7 +1076,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (State.Length < 8) { return 0; }
 
@@ -1125,7 +1125,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if ((Info.Length < 3) ||
                     (Info[2].upper > 16.0) ||
@@ -1204,7 +1204,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if ((TEMP.mode > 2) ||
                     ((TEMP.mode != 0) &&
@@ -1261,7 +1261,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (Info.Length < 8) { return 0; }
 
@@ -1360,7 +1360,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 //String the message
                 MessageInfo = "S  " +
@@ -1415,7 +1415,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 //return 0 if check name invalid
                 if ((Name_Check(ouser) == false) ||
@@ -1471,7 +1471,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 //return 0 if check name invalid
                 if (Name_Check(Info.name) != true) { return 0; }
@@ -1527,7 +1527,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (ID >= 10) { return 0; }
 
@@ -1571,7 +1571,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 //return 0 if check name invalid
                 if (Name_Check(Info.name) != true) { return 0; }
@@ -1628,7 +1628,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (State.Length < 7) { return 0; }
 
@@ -1692,7 +1692,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 //Start correcting time
                 First_Date = DateTime.Parse("01/01/1970");
@@ -1740,7 +1740,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if ((Flag > 5) || (Flag < 0)) { return 0; }
 
@@ -1791,7 +1791,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 //return 0 if check name invalid
                 if (Name_Check(ouser) != true || Name_Check(opassword) != true || Name_Check(npassword) != true) { return 0; }
@@ -1845,7 +1845,7 @@ namespace API
                                              new string[8 ]{"port1=","port2=","port3=","port4=","port5=","port6=","port7=","port8="}
                                             };
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (user_buf.Length < 8) { return 0; }
 
@@ -1897,7 +1897,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 //return 0 if check name and password invalid
                 if (Name_Check(user_buf.name) != true || Name_Check(user_buf.password) != true || (user_buf.able != 0 && user_buf.able != 1)) { return 0; }
@@ -1950,7 +1950,7 @@ namespace API
             string MessageInfo;
             byte[] sendBytes;
 
-            if (Logain_Verify_Flag == true)
+            if (Login_Verify_Flag == true)
             {
                 if (user == 0 || able < 0 || able > 2) { return 0; }
 
