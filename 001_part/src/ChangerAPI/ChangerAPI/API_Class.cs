@@ -130,9 +130,8 @@ namespace API
                     ret = stSend.Receive(recvBytes, recvBytes.Length, SocketFlags.None);
 
                 }
-                catch (SocketException ex)
+                catch (SocketException)
                 {
-                    ex.ToString();
                     return 0;
                 }
 
@@ -193,7 +192,6 @@ namespace API
         public bool Connect(string IP, int PORT, int Time)
         {
             IPEndPoint hostIEP;
-            EndPoint hostEP;
 
             if (IP.Length == 0) { return false; }                                   //if is empty address return false            
 
@@ -206,16 +204,13 @@ namespace API
             // IPEndpoint capsulates the ip address and port number   
             hostIEP = new IPEndPoint(IPAddress.Parse(IP), PORT);                    //using the ip and port for connect
 
-            hostEP = (EndPoint)hostIEP;
-
             try
             {
-                stSend.Connect(hostEP);                                             //connect
+                stSend.Connect(hostIEP);                                            //connect
 
             }
-            catch (SocketException ex)
+            catch (SocketException)
             {
-                ex.ToString();
                 stSend.Close();                                                     //release the failed socket
                 return false;
             }
@@ -280,19 +275,16 @@ namespace API
             {
                 stSend.Send(sendBytes, sendBytes.Length, SocketFlags.None);
             }
-            catch (NullReferenceException ex)
+            catch (NullReferenceException)
             {
-                ex.ToString();
                 return -2;
             }
-            catch (SocketException ex)
+            catch (SocketException)
             {
-                ex.ToString();
                 return -2;
             }
-            catch (ObjectDisposedException ex)
+            catch (ObjectDisposedException)
             {
-                ex.ToString();
                 return -2;
             }
 
@@ -356,9 +348,8 @@ namespace API
                 {
                     stSend.Send(sendBytes, sendBytes.Length, SocketFlags.None);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    ex.ToString();
                     return false;
                 }
 
