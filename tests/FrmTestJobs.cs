@@ -107,7 +107,7 @@ namespace Tests
         public void N2_Search_ListsEachDeviceOnce()
         {
             Assert.Equal(new[] { A, B }, Search());
-            Assert.Equal("总计:2", Field<Label>("label8").Text);
+            Assert.Equal("总计:2", Field<Label>("lblTotal").Text);
         }
 
         [Fact]
@@ -118,12 +118,12 @@ namespace Tests
             string[] fields = { "txtHostname", "txtMac", "txtIP", "txtNetMa", "txtHostG", "dnstxt", "wport_text", "txtVersion" };
             Assert.Equal(new[] { "PDU-B", "00.1A.2B.3C.4D.02", "10.250.0.12", "255.255.255.0", "10.250.0.1", "10.250.0.1", "80", "1.02.07" },
                          fields.Select(f => Field<TextBox>(f).Text.TrimEnd('\0')));
-            Assert.Equal(0, Field<ComboBox>("comboBox1").SelectedIndex);              //DHCP 关闭
+            Assert.Equal(0, Field<ComboBox>("cmbDhcp").SelectedIndex);                //DHCP 关闭
 
             string[] addresses = { "txtIP", "txtNetMa", "txtHostG", "dnstxt" };
-            Field<ComboBox>("comboBox1").SelectedIndex = 1;                         //开启
+            Field<ComboBox>("cmbDhcp").SelectedIndex = 1;                           //开启
             Assert.All(addresses, f => Assert.False(Field<TextBox>(f).Enabled));
-            Field<ComboBox>("comboBox1").SelectedIndex = 0;
+            Field<ComboBox>("cmbDhcp").SelectedIndex = 0;
             Assert.All(addresses, f => Assert.True(Field<TextBox>(f).Enabled));
         }
 
