@@ -27,7 +27,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A1_Connect_Disconnect()
+        public void Connect_Disconnect()
         {
             API_Class pdu = Open();
             pdu.Disconnect();
@@ -38,7 +38,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A2_Login_LoginOut()
+        public void Login_LoginOut()
         {
             API_Class pdu = Open();
             byte port = 0;
@@ -50,7 +50,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A3_Get_Socket_State()
+        public void Get_Socket_State()
         {
             API_Class pdu = Login();
 
@@ -60,7 +60,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A4_Socket_Control_Hand_Control()
+        public void Socket_Control_Hand_Control()
         {
             API_Class pdu = Login();
 
@@ -75,7 +75,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A5_Get_PVC_Get_Eight_Current_Info()
+        public void Get_PVC_Get_Eight_Current_Info()
         {
             API_Class pdu = Login();
             float[] pvc = new float[3];
@@ -91,7 +91,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A6_Get_PVC_Config_Set_PVC_Info()
+        public void Get_PVC_Config_Set_PVC_Info()
         {
             API_Class pdu = Login();
             PVC_Info[] info = new PVC_Info[3];
@@ -107,7 +107,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A7_Get_Temperature()
+        public void Get_Temperature()
         {
             float[] temp = new float[4];
 
@@ -116,7 +116,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A8_Get_Temperature_Config_Set_Temperature_Info()
+        public void Get_Temperature_Config_Set_Temperature_Info()
         {
             API_Class pdu = Login();
             TEMP_Info temp = new TEMP_Info { mode = 1, temperature_setup_value = 30.5f, huicha = 1.5f, state = 1 };
@@ -135,7 +135,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A9_Get_Socket_Config_Set_Socket_Config()
+        public void Get_Socket_Config_Set_Socket_Config()
         {
             API_Class pdu = Login();
             Socket_Info[] info = new Socket_Info[8];
@@ -150,7 +150,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A10_Programmes()
+        public void Programmes()
         {
             API_Class pdu = Login();
             Pro_Info[] read = new Pro_Info[10];
@@ -173,7 +173,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A11_Get_Net_Config_Set_Net_Config()
+        public void Get_Net_Config_Set_Net_Config()
         {
             API_Class pdu = Login();
             Net_Info net = new Net_Info();
@@ -191,7 +191,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A12_Get_History()
+        public void Get_History()
         {
             string[] history = new string[12];
 
@@ -200,7 +200,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A13_Get_PDU_Date_Update_Date()
+        public void Get_PDU_Date_Update_Date()
         {
             API_Class pdu = Login();
             string date = "";
@@ -211,7 +211,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A14_Control_Records()
+        public void Control_Records()
         {
             API_Class pdu = Login();
             byte pages = 0;
@@ -225,7 +225,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A15_Set_Super_Account()
+        public void Set_Super_Account()
         {
             API_Class pdu = Login();
 
@@ -236,7 +236,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A16_General_Users()
+        public void General_Users()
         {
             API_Class pdu = Login();
             User_Info[] table = new User_Info[8];
@@ -253,7 +253,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A17_PDU_Reset()
+        public void PDU_Reset()
         {
             API_Class pdu = Login();
             Socket_Info[] info = new Socket_Info[8];

@@ -96,7 +96,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N1_Start_OpensTheWindowWithItsIcon()
+        public void Start_OpensTheWindowWithItsIcon()
         {
             Assert.True(form.Visible);
             Assert.Equal(16, form.Icon.Width);                                      //the placeholder of frmTest.resx
@@ -104,14 +104,14 @@ namespace Tests
         }
 
         [Fact]
-        public void N2_Search_ListsEachDeviceOnce()
+        public void Search_ListsEachDeviceOnce()
         {
             Assert.Equal(new[] { A, B }, Search());
             Assert.Equal("总计:2", Field<Label>("lblTotal").Text);
         }
 
         [Fact]
-        public void N3_Select_FillsTheFields_DhcpOnDisablesThem()
+        public void Select_FillsTheFields_DhcpOnDisablesThem()
         {
             Select(B);
 
@@ -128,7 +128,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N4_Configure_ChangesTheSelectedDevice()
+        public void Configure_ChangesTheSelectedDevice()
         {
             Select(B);
             Configure("PDU-X", "10.250.0.13");
@@ -145,7 +145,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N4_Configure_NeedsASelectionAndAValidIp()
+        public void Configure_NeedsASelectionAndAValidIp()
         {
             Field<Button>("btnControl").PerformClick();
             Assert.Equal(new[] { "没有选择主机，请先选择主机" }, messages);
@@ -159,7 +159,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N5_DoubleClick_OpensTheBrowserAtTheDevice()
+        public void DoubleClick_OpensTheBrowserAtTheDevice()
         {
             string log = Path.GetTempFileName();
             Environment.SetEnvironmentVariable("BROWSER_LOG", log);                //where stubs/browser.sh records
@@ -172,7 +172,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N6_Exit_ClosesTheWindowAndFreesThePort()
+        public void Exit_ClosesTheWindowAndFreesThePort()
         {
             Assert.Throws<SocketException>(() => new UdpClient(65534));            //held: not even a socket that reuses the address binds
 
